@@ -93,7 +93,7 @@ public static class Scene
             for (int col = row; col <= 10 - row; col++)
             {
                 bool up = (row + col) % 2 == 0;
-                GridTriangleScript cell = Make<GridTriangleScript>("Cell " + row + " " + col, grid.transform, (col - 5) * 0.5f, -1.5f + (row - 1 + (up ? 1f : 2f) / 3f) * 0.866f);
+                GridTriangleScript cell = Make<GridTriangleScript>("Cell_" + row + "_" + col, grid.transform, (col - 5) * 0.5f, -1.5f + (row - 1 + (up ? 1f : 2f) / 3f) * 0.866f);
                 cell.gridX = col;
                 cell.gridY = row;
                 cell.gameObject.tag = "grid";

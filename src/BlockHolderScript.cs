@@ -73,9 +73,8 @@ public class BlockHolderScript : MonoBehaviour
         if(gameManager.OnlySinglesLeft()){
             numberOfTriangles = 1;
         } else{
-          // The int overload of Random.Range excludes the upper bound, so this yields only 1 or 2,
-          // and the three-triangle layout in Start is never chosen here.
-          numberOfTriangles = Random.Range(1,3);
+          // The int overload of Random.Range excludes the upper bound, so this yields 1, 2 or 3.
+          numberOfTriangles = Random.Range(1,4);
         }
 
 

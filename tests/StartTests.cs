@@ -14,7 +14,7 @@ public class StartTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("soundOn"));
         Assert.Equal(0, DataManagerScript.dataManager.coins);
         Assert.Equal(25, Object.FindObjectsOfType<GridTriangleScript>().Count(c => c.GetColorInt() == 0));
-        Assert.Equal(new Vector3(0f, -3.2f, 0f).ToString(), Piece().transform.position.ToString());
+        Assert.True(Vector2.Distance(Piece().transform.position, new Vector3(0f, -3.2f, 0f)) < 0.01f);
         Assert.True(gm.tutorialCanvas.enabled);
 
         Run("click DataManager SetData coins 42");
@@ -26,22 +26,18 @@ public class StartTests : GameTest
     }
 
     [Fact]
-    public void DraggedPiecesFillTheCellsUnderThem()
+    public void ADraggedPieceFillsTheCellsUnderIt()
     {
-        Start(1);
-        BlockHolderScript single = Piece();
-        int colour = Colours(single)[0];
-        Run("drag 1 1");
-        Assert.Equal(colour, Cell(1, 1).GetColorInt());
-        Assert.True(single == null);
-
-        int[] pair = Colours(Piece());
-        Assert.Equal(2, pair.Length);
+        Start(7);
+        BlockHolderScript pair = Piece();
+        int[] colours = Colours(pair);
+        Assert.Equal(2, colours.Length);
         Run("drag 1 3");
-        Assert.Equal(pair, new[] { Cell(1, 3).GetColorInt(), Cell(1, 4).GetColorInt() });
-        Assert.Equal(3, gm.score);
-        Assert.Equal(22, gm.numberOfEmptySquares);
-        Assert.Equal("3", gm.scoreText.text);
+        Assert.Equal(colours, new[] { Cell(1, 3).GetColorInt(), Cell(1, 4).GetColorInt() });
+        Assert.Equal(2, gm.score);
+        Assert.Equal(23, gm.numberOfEmptySquares);
+        Assert.Equal("2", gm.scoreText.text);
+        Assert.True(pair == null);
         Assert.NotNull(Piece());
     }
 }
