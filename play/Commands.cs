@@ -55,11 +55,11 @@ public static class Commands
         return "";
     }
 
-    /// <summary>Runs frames until nothing has moved or changed for half a second, or 20 seconds have passed.</summary>
+    /// <summary>Runs frames until nothing has moved or changed for a second and a half, or 20 seconds have passed.</summary>
     public static void Settle()
     {
         string before = "";
-        for (int frame = 0, still = 0; frame < 1200 && still < 30; frame++)
+        for (int frame = 0, still = 0; frame < 1200 && still < 90; frame++)
         {
             Engine.Frame();
             string now = string.Join(";", Object.FindObjectsOfType<Transform>().Select(t => t.position + " " + t.eulerAngles.z.ToString("0.00") + " " + t.localScale))

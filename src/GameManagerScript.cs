@@ -683,9 +683,9 @@ public class GameManagerScript : MonoBehaviour {
 		// Only exactly 2 or exactly 4 triangles in one pass count here. A pass that forms 3
 		// reports neither achievement.
 		if (trianglesFormed == 2) {
-			Social.ReportProgress ("ACHIEVEMENT_TRIANGLE_DOUBLE_ID", 100, (bool success) => {});
+			Social.ReportProgress (GPGSIds.achievement_double_triangle, 100, (bool success) => {});
 		} else if (trianglesFormed == 4) {
-			Social.ReportProgress ("ACHIEVEMENT_TRIANGLE_QUADRUPLE_ID", 100, (bool success) => {});
+			Social.ReportProgress (GPGSIds.achievement_quadruple_triangle, 100, (bool success) => {});
 		}
 		CheckGameOver ();
 	}
