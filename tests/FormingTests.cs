@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -17,7 +16,7 @@ public class FormingTests : GameTest
         Assert.Equal(25, gm.numberOfEmptySquares);
         Assert.Equal(1, gm.trianglesFormedThisGame);
         Assert.Equal(1, DataManagerScript.dataManager.trianglesFormed);
-        Assert.Equal(4, typeof(GameManagerScript).GetField("coinsEarnt", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(gm));
+        Assert.Equal(4, CoinsEarnt(gm));
         Assert.Contains("sound Item1A from GameManager at pitch 1.00, volume 0.60", Engine.said);
         Assert.Equal("14", gm.scoreText.text);
         Assert.Equal("14", gm.highScoreText.text);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -29,6 +30,18 @@ public abstract class GameTest : IDisposable
     protected static BlockHolderScript Piece() => Object.FindObjectsOfType<BlockHolderScript>().SingleOrDefault(h => h.home.y == -3.2f);
 
     protected static int[] Colours(BlockHolderScript piece) => piece.GetComponentsInChildren<TriangleBlockScript>().Select(t => t.colour).ToArray();
+
+    /// <summary>Seed 1's single fills the last free cell, (1, 1), of a board of colours that form no triangle.</summary>
+    protected void EndGame()
+    {
+        Start(1);
+        foreach (GridTriangleScript cell in Object.FindObjectsOfType<GridTriangleScript>())
+            if (cell != Cell(1, 1)) cell.SetColorInt((cell.GetGridX() + cell.GetGridY()) % 4 + 1);
+        gm.numberOfEmptySquares = 1;
+        Run("drag 1 1");
+    }
+
+    protected static int CoinsEarnt(GameManagerScript gm) => (int)typeof(GameManagerScript).GetField("coinsEarnt", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(gm);
 
     public void Dispose()
     {
