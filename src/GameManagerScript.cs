@@ -244,23 +244,23 @@ public class GameManagerScript : MonoBehaviour {
 			this.gameOver = true;
 			// The leaderboards get lifetime totals from DataManagerScript, but the achievements
 			// below are incremented by this game's counters only.
-			Social.ReportScore (this.score, "LEADERBOARD_TOP_SCORE_ID", (bool success) => {});
-			Social.ReportScore (DataManagerScript.dataManager.tilesPlaced, "LEADERBOARD_TILES_PLACED_ID", (bool success) => {});
-			Social.ReportScore (DataManagerScript.dataManager.trianglesFormed, "LEADERBOARD_TRIANGLES_FORMED_ID", (bool success) => {});
+			Social.ReportScore (this.score, GPGSIds.leaderboard_high_scores, (bool success) => {});
+			Social.ReportScore (DataManagerScript.dataManager.tilesPlaced, GPGSIds.leaderboard_total_tiles_placed, (bool success) => {});
+			Social.ReportScore (DataManagerScript.dataManager.trianglesFormed, GPGSIds.leaderboard_total_triangles_formed, (bool success) => {});
 			// Tiles Placed Achievements
-			PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_TILES_PLACED_1_ID", this.tilesPlacedThisGame, (bool success) => {});
-			PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_TILES_PLACED_2_ID", this.tilesPlacedThisGame, (bool success) => {});
-			PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_TILES_PLACED_3_ID", this.tilesPlacedThisGame, (bool success) => {});
-			PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_TILES_PLACED_4_ID", this.tilesPlacedThisGame, (bool success) => {});
-			PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_TILES_PLACED_5_ID", this.tilesPlacedThisGame, (bool success) => {});
+			PlayGamesPlatform.Instance.IncrementAchievement(GPGSIds.achievement_place_100_tiles, this.tilesPlacedThisGame, (bool success) => {});
+			PlayGamesPlatform.Instance.IncrementAchievement(GPGSIds.achievement_place_500_tiles, this.tilesPlacedThisGame, (bool success) => {});
+			PlayGamesPlatform.Instance.IncrementAchievement(GPGSIds.achievement_place_1000_tiles, this.tilesPlacedThisGame, (bool success) => {});
+			PlayGamesPlatform.Instance.IncrementAchievement(GPGSIds.achievement_place_5000_tiles, this.tilesPlacedThisGame, (bool success) => {});
+			PlayGamesPlatform.Instance.IncrementAchievement(GPGSIds.achievement_place_10000_tiles, this.tilesPlacedThisGame, (bool success) => {});
 
 
 			// Triangles Formed Achievements
-			PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_TRIANGLES_FORMED_1_ID", this.trianglesFormedThisGame, (bool success) => {});
-			PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_TRIANGLES_FORMED_2_ID", this.trianglesFormedThisGame, (bool success) => {});
-			PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_TRIANGLES_FORMED_3_ID", this.trianglesFormedThisGame, (bool success) => {});
-			PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_TRIANGLES_FORMED_4_ID", this.trianglesFormedThisGame, (bool success) => {});
-			PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_TRIANGLES_FORMED_5_ID", this.trianglesFormedThisGame, (bool success) => {});
+			PlayGamesPlatform.Instance.IncrementAchievement(GPGSIds.achievement_form_100_triangles, this.trianglesFormedThisGame, (bool success) => {});
+			PlayGamesPlatform.Instance.IncrementAchievement(GPGSIds.achievement_form_500_triangles, this.trianglesFormedThisGame, (bool success) => {});
+			PlayGamesPlatform.Instance.IncrementAchievement(GPGSIds.achievement_form_1000_triangles, this.trianglesFormedThisGame, (bool success) => {});
+			PlayGamesPlatform.Instance.IncrementAchievement(GPGSIds.achievement_form_5000_triangles, this.trianglesFormedThisGame, (bool success) => {});
+			PlayGamesPlatform.Instance.IncrementAchievement(GPGSIds.achievement_form_10000_triangles, this.trianglesFormedThisGame, (bool success) => {});
 
 			CheckScoreAchievements ();
 			this.acceptButton2.gameObject.SetActive (false);

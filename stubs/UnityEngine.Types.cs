@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's values, components and UI (UnityEngine, UnityEngine.UI): only the members
 // that the game and the start program call. No sound device and no renderer: AudioSource.Play records what
-// would play, Camera.Render draws nothing. PNG encoding and decoding are handed to the BigGustave package.
+// would play, Camera.Render draws nothing. PNG encoding and decoding are handed to the
+// StbImageWriteSharp and StbImageSharp packages.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -232,30 +233,26 @@ namespace UnityEngine
 
         public byte[] EncodeToPNG()
         {
-            BigGustave.PngBuilder png = BigGustave.PngBuilder.Create(width, height, false);
-            for (int y = 0; y < height; y++)
-                for (int x = 0; x < width; x++)
-                {
-                    int i = (y * width + x) * 3;
-                    png.SetPixel(pixels[i], pixels[i + 1], pixels[i + 2], x, height - 1 - y);
-                }
-            return png.Save();
+            var png = new MemoryStream();
+            new StbImageWriteSharp.ImageWriter().WritePng(Flip(pixels, width, height), width, height, StbImageWriteSharp.ColorComponents.RedGreenBlue, png);
+            return png.ToArray();
         }
 
         public bool LoadImage(byte[] data)
         {
-            BigGustave.Png png = BigGustave.Png.Open(data);
-            width = png.Width;
-            height = png.Height;
-            pixels = new byte[width * height * 3];
-            for (int y = 0; y < height; y++)
-                for (int x = 0; x < width; x++)
-                {
-                    BigGustave.Pixel p = png.GetPixel(x, height - 1 - y);
-                    int i = (y * width + x) * 3;
-                    pixels[i] = p.R; pixels[i + 1] = p.G; pixels[i + 2] = p.B;
-                }
+            StbImageSharp.ImageResult image = StbImageSharp.ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlue);
+            width = image.Width;
+            height = image.Height;
+            pixels = Flip(image.Data, width, height);
             return true;
+        }
+
+        // A PNG's rows run top down, a texture's bottom up.
+        static byte[] Flip(byte[] rows, int width, int height)
+        {
+            var flipped = new byte[rows.Length];
+            for (int y = 0; y < height; y++) Array.Copy(rows, y * width * 3, flipped, (height - 1 - y) * width * 3, width * 3);
+            return flipped;
         }
     }
 

@@ -31,13 +31,16 @@ public abstract class GameTest : IDisposable
 
     protected static int[] Colours(BlockHolderScript piece) => piece.GetComponentsInChildren<TriangleBlockScript>().Select(t => t.colour).ToArray();
 
-    /// <summary>Seed 1's single fills the last free cell, (1, 1), of a board of colours that form no triangle.</summary>
-    protected void EndGame()
+    /// <summary>Seed 1's single fills the last free cell, (1, 1), of a board of colours that form no triangle,
+    /// in a game that has earnt these coins and this score.</summary>
+    protected void EndGame(int coins = 0, int score = 0)
     {
         Start(1);
         foreach (GridTriangleScript cell in Object.FindObjectsOfType<GridTriangleScript>())
             if (cell != Cell(1, 1)) cell.SetColorInt((cell.GetGridX() + cell.GetGridY()) % 4 + 1);
         gm.numberOfEmptySquares = 1;
+        for (int i = 0; i < coins; i++) gm.AddCoin();
+        gm.score = score;
         Run("drag 1 1");
     }
 
