@@ -107,7 +107,7 @@ namespace UnityEngine.Purchasing
             products = new ProductCollection { all = list };
         }
 
-        internal static void Reset()
+        public static void Reset()
         {
             pays = false;
             prices.Clear();

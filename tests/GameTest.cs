@@ -15,6 +15,8 @@ public abstract class GameTest : IDisposable
     protected readonly string data = Directory.CreateTempSubdirectory().FullName;
     protected GameManagerScript gm;
 
+    protected GameTest() => UnityEngine.Purchasing.StoreStandIn.Reset();
+
     protected void Start(int seed)
     {
         Scene.Start(data, seed);
