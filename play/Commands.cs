@@ -114,6 +114,7 @@ public static class Commands
         for (int row = 5; row >= 1; row--)
             o.WriteLine(new string(' ', (row - 1) * 3) + string.Join(" ", Cells().Where(c => c.GetGridY() == row).OrderBy(c => c.GetGridX()).Select(c => c.GetColorInt().ToString().PadLeft(2))));
         foreach (Text text in Object.FindObjectsOfType<Text>()) o.WriteLine(text.name + ": " + text.text.Replace("\n", " / "));
+        foreach (ScrollRect view in Object.FindObjectsOfType<ScrollRect>()) o.WriteLine(view.name + " at " + view.horizontalNormalizedPosition.ToString("0.00"));
         o.WriteLine("canvases on: " + string.Join(", ", Object.FindObjectsOfType<Canvas>().Where(c => c.enabled).Select(c => c.name)));
         foreach (PositionScript p in Object.FindObjectsOfType<PositionScript>())
             o.WriteLine(p.name + " heads to " + (p.target.Equals(p.position1) ? "Position1" : p.target.Equals(p.offScreenLeft) ? "OffScreenLeft"
