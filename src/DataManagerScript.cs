@@ -177,7 +177,15 @@ public class DataManagerScript : MonoBehaviour
             FileStream file = File.Open(Application.persistentDataPath + "/playerInfo.dat", FileMode.Open);
 
 
-            PlayerData data = (PlayerData)bf.Deserialize(file);
+            PlayerData data;
+            try
+            {
+                data = (PlayerData)bf.Deserialize(file);
+            }
+            finally
+            {
+                file.Close();
+            }
 
             score = data.score;
             coins = data.coins;
@@ -187,8 +195,6 @@ public class DataManagerScript : MonoBehaviour
             hasPurchasedRemoveAds = data.hasPurchasedRemoveAds;
             hasPurchasedDoubleCoins = data.hasPurchasedDoubleCoins;
             hasRestoredPurchases = data.hasRestoredPurchases;
-
-            file.Close();
         }
     }
 

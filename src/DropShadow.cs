@@ -19,9 +19,8 @@ public class DropShadow : MonoBehaviour {
         shadowSR.color = new Color(0f, 0f, 0f, 0.25f);
         shadowSR.sortingLayerName = "Shadows";
 
-        // All four components are zero; the shadow is meant to keep no rotation of its own
-        // relative to its parent.
-        shadow.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+        // The shadow keeps no rotation of its own relative to its parent.
+        shadow.transform.localRotation = Quaternion.identity;
 
         shadow.transform.position = gameObject.transform.position + new Vector3(0.1f, -0.1f, 0f);
 

@@ -296,6 +296,10 @@ public class GameManagerScript : MonoBehaviour {
 			grid.SetColour ();
 		}
 
+		// The previous capture's texture is released before a new one replaces it.
+		if (tex != null) {
+			Destroy (tex);
+		}
 		tex = new Texture2D (865, 445, TextureFormat.RGB24, false);
 
 		RenderTexture rt = new RenderTexture (865, 445, 24);
@@ -313,8 +317,10 @@ public class GameManagerScript : MonoBehaviour {
 
 		// This detaches the camera so it stops drawing into rt after the capture.
 		shareCamera.targetTexture = null;
+		Destroy (rt);
 
 		byte[] battle = screenShot.EncodeToPNG ();
+		Destroy (screenShot);
 
 		Destroy (shareGrid);
 
@@ -525,6 +531,10 @@ public class GameManagerScript : MonoBehaviour {
 
 	public void Reset () {
 
+		// A bomb still out is cancelled and refunded, as pressing the bomb button again does.
+		if (bombSpawned) {
+			SpawnBomb ();
+		}
 		if (triangle != null) {
 			Destroy (triangle);
 		}

@@ -211,11 +211,21 @@ namespace UnityEngine
 
     public enum TextureFormat { RGB24 }
 
+    public class Texture : Object
+    {
+        internal static readonly HashSet<Texture> live = new HashSet<Texture>();
+        internal byte[] pixels;
+
+        protected Texture() => live.Add(this);
+
+        /// <summary>Bytes held by the textures that are not destroyed.</summary>
+        public static ulong currentTextureMemory => (ulong)live.Sum(t => (long)t.pixels.Length);
+    }
+
     /// <summary>RGB24 pixels, bottom row first, as in Unity.</summary>
-    public class Texture2D : Object
+    public class Texture2D : Texture
     {
         public int width, height;
-        internal byte[] pixels;
 
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
@@ -256,11 +266,10 @@ namespace UnityEngine
         }
     }
 
-    public class RenderTexture : Object
+    public class RenderTexture : Texture
     {
         public static RenderTexture active;
         public int width, height;
-        internal byte[] pixels;
 
         public RenderTexture(int width, int height, int depth)
         {

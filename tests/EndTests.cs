@@ -62,6 +62,11 @@ public class EndTests : GameTest
         Assert.True(Heads(gm.coinsEarntPanel, gm.coinsEarntPanel.GetComponent<PositionScript>().offScreenRight));
         Assert.True(gm.replayButton.gameObject.activeSelf);
         Assert.True(Heads(gm.buttonPanel, gm.buttonPanel.GetComponent<PositionScript>().position1));
+
+        // The textures of one capture are released by the next.
+        ulong held = Texture.currentTextureMemory;
+        Run("click GameManager ShowEnd");
+        Assert.Equal(held, Texture.currentTextureMemory);
     }
 
     [Fact]

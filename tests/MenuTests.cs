@@ -54,6 +54,15 @@ public class MenuTests : GameTest
         Run("click GameManager Pause");
         Assert.Equal(-3.2f, bomb.transform.position.y, 0.01f);
         Assert.Equal(-6f, piece.transform.position.y, 0.01f);
+
+        // Restarting from the pause panel cancels the bomb and refunds it.
+        Run("click GameManager Pause");
+        Run("click GameManager Reset");
+        Run("click GameManager Pause");
+        Run("click GameManager Pause");
+        Assert.Empty(Object.FindObjectsOfType<BombHolderScript>());
+        Assert.Equal(-3.2f, Piece().transform.position.y, 0.01f);
+        Assert.Equal(100, DataManagerScript.dataManager.coins);
     }
 
     [Fact]
