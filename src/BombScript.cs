@@ -110,7 +110,7 @@ public class BombScript : TriangleBlockScript
         Debug.Log("Add1");
         gameManager.AddTriangle();
 
-        gameManager.BomeDestroyed();
+        gameManager.BombDestroyed();
     }
 
     //triggered when the bomb is over a grid tile, checks position and highlights grid

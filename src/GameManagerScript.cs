@@ -494,7 +494,7 @@ public class GameManagerScript : MonoBehaviour {
 	/// <summary>
 	/// This clears the flag without a refund, unlike cancelling in SpawnBomb.
 	/// </summary>
-	public void BomeDestroyed () {
+	public void BombDestroyed () {
 		bombSpawned = false;
 	}
 
