@@ -8,7 +8,7 @@ public class BombScript : TriangleBlockScript
     /// <summary>
     /// Seconds before the fade starts; DeleteEffect counts it down each call.
     /// </summary>
-    float delay2 = 0.3f;
+    float fadeDelay = 0.3f;
 
     // Use this for initialization
     public override void Start()
@@ -30,9 +30,9 @@ public class BombScript : TriangleBlockScript
     }
 
     public override void DeleteEffect(){
-        delay2 -= Time.deltaTime;
+        fadeDelay -= Time.deltaTime;
 
-        if(delay2<0){
+        if(fadeDelay<0){
             // Fades alpha by 5% of the remaining gap on each call, so it nears zero without
             // reaching it exactly.
             GetComponent<SpriteRenderer>().color = Color.Lerp(GetComponent<SpriteRenderer>().color, new Color(GetComponent<SpriteRenderer>().color.r, GetComponent<SpriteRenderer>().color.g, GetComponent<SpriteRenderer>().color.b, 0f), 0.05f);

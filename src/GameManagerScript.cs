@@ -30,8 +30,8 @@ public class GameManagerScript : MonoBehaviour {
 	public int numberOfTriangles;
 	public float visibleScore;
 
-	private float vel;
-	private float vel2;
+	private float scoreVelocity;
+	private float coinsVelocity;
 
 	Texture2D tex;
 
@@ -77,7 +77,7 @@ public class GameManagerScript : MonoBehaviour {
 	public Text coinsEarntText;
 	public ScrollRect tutScrollView;
 	private float oldNormalizedPos;
-	private float tutFloat;
+	private float tutScrollVelocity;
 	public float tutfloat2;
 	public int trianglesFormedThisGame;
 	public int tilesPlacedThisGame;
@@ -142,8 +142,8 @@ public class GameManagerScript : MonoBehaviour {
 
 		// SmoothDamp only approaches its target. The snap below ends the animation exactly once
 		// the rounded value matches.
-		visibleScore = Mathf.SmoothDamp (visibleScore, score, ref vel, 1.0f);
-		visibleCoins = Mathf.SmoothDamp (visibleCoins, DataManagerScript.dataManager.coins, ref vel2, 0.3f);
+		visibleScore = Mathf.SmoothDamp (visibleScore, score, ref scoreVelocity, 1.0f);
+		visibleCoins = Mathf.SmoothDamp (visibleCoins, DataManagerScript.dataManager.coins, ref coinsVelocity, 0.3f);
 
 		if (Mathf.Round (visibleScore) == score) {
 			visibleScore = score;
@@ -169,7 +169,7 @@ public class GameManagerScript : MonoBehaviour {
 		}
 
 
-		tutScrollView.horizontalNormalizedPosition = Mathf.SmoothDamp (tutScrollView.horizontalNormalizedPosition, tutfloat2, ref tutFloat, 0.2f);
+		tutScrollView.horizontalNormalizedPosition = Mathf.SmoothDamp (tutScrollView.horizontalNormalizedPosition, tutfloat2, ref tutScrollVelocity, 0.2f);
 
 		// This is stored after the smoothing step, so next frame's comparison measures movement
 		// since this frame's final position.
@@ -319,21 +319,17 @@ public class GameManagerScript : MonoBehaviour {
 		shareCamera.targetTexture = null;
 		Destroy (rt);
 
-		byte[] battle = screenShot.EncodeToPNG ();
+		byte[] png = screenShot.EncodeToPNG ();
 		Destroy (screenShot);
 
 		Destroy (shareGrid);
 
 		// The PNG bytes feed both the preview sprite and the file written below.
-		tex.LoadImage (battle);
+		tex.LoadImage (png);
 		shareSprite = Sprite.Create (tex, new Rect (0, 0, tex.width, tex.height), new Vector2 (0.5f, 0.5f));
 		shareImage.sprite = shareSprite;
 
-		string destination = "screenshot.png";
-
-		string path = Application.persistentDataPath + "/" + destination;
-
-		File.WriteAllBytes (path, battle);
+		File.WriteAllBytes (Application.persistentDataPath + "/screenshot.png", png);
 	}
 
 	public void ShareButton () {
@@ -441,15 +437,15 @@ public class GameManagerScript : MonoBehaviour {
 
 	public void MoveAndEmitParticle (Vector3 position) {
 		// A fresh instance is loaded and spawned on every call, and removed after 1 s.
-		GameObject particlePrefab = Instantiate (Resources.Load ("Prefabs/Particle") as GameObject);
-		particlePrefab.transform.position = position;
-		Destroy (particlePrefab, 1.0f);
+		GameObject particle = Instantiate (Resources.Load ("Prefabs/Particle") as GameObject);
+		particle.transform.position = position;
+		Destroy (particle, 1.0f);
 	}
 
 	public void MoveAndEmitBombParticle (Vector3 position) {
-		GameObject particlePrefab = Instantiate (Resources.Load ("Prefabs/Bomb Particle") as GameObject);
-		particlePrefab.transform.position = position;
-		Destroy (particlePrefab, 1.0f);
+		GameObject particle = Instantiate (Resources.Load ("Prefabs/Bomb Particle") as GameObject);
+		particle.transform.position = position;
+		Destroy (particle, 1.0f);
 	}
 
 	public void SpawnTriangle () {
