@@ -750,39 +750,39 @@ public class GameManagerScript : MonoBehaviour {
 	/// </summary>
 	public void CheckScoreAchievements () {
 		if (score >= 50) {
-			Social.ReportProgress ("ACHIEVEMENT_SCORE_50_ID", 100, (bool success) => {});
+			Social.ReportProgress (GPGSIds.achievement_get_a_score_of_50, 100, (bool success) => {});
 		} if (score >= 100) {
-			Social.ReportProgress ("ACHIEVEMENT_SCORE_100_ID", 100, (bool success) => {});
+			Social.ReportProgress (GPGSIds.achievement_get_a_score_of_100, 100, (bool success) => {});
 		} if (score >= 150) {
-			Social.ReportProgress ("ACHIEVEMENT_SCORE_150_ID", 100, (bool success) => {});
+			Social.ReportProgress (GPGSIds.achievement_get_a_score_of_150, 100, (bool success) => {});
 		} if (score >= 200) {
-			Social.ReportProgress ("ACHIEVEMENT_SCORE_200_ID", 100, (bool success) => {});
+			Social.ReportProgress (GPGSIds.achievement_get_a_score_of_200, 100, (bool success) => {});
 		} if (score >= 250) {
-			Social.ReportProgress ("ACHIEVEMENT_SCORE_250_ID", 100, (bool success) => {});
+			Social.ReportProgress (GPGSIds.achievement_get_a_score_of_250, 100, (bool success) => {});
 		} if (score >= 300) {
-			Social.ReportProgress ("ACHIEVEMENT_SCORE_300_ID", 100, (bool success) => {});
+			Social.ReportProgress (GPGSIds.achievement_get_a_score_of_300, 100, (bool success) => {});
 		} if (score >= 350) {
-			Social.ReportProgress ("ACHIEVEMENT_SCORE_350_ID", 100, (bool success) => {});
+			Social.ReportProgress (GPGSIds.achievement_get_a_score_of_350, 100, (bool success) => {});
 		} if (score >= 400) {
-			Social.ReportProgress ("ACHIEVEMENT_SCORE_400_ID", 100, (bool success) => {});
+			Social.ReportProgress (GPGSIds.achievement_get_a_score_of_400, 100, (bool success) => {});
 		} if (score >= 450) {
-			Social.ReportProgress ("ACHIEVEMENT_SCORE_450_ID", 100, (bool success) => {});
+			Social.ReportProgress (GPGSIds.achievement_get_a_score_of_450, 100, (bool success) => {});
 		} if (score >= 500) {
-			Social.ReportProgress ("ACHIEVEMENT_SCORE_500_ID", 100, (bool success) => {});
+			Social.ReportProgress (GPGSIds.achievement_get_a_score_of_500, 100, (bool success) => {});
 		} if (score >= 600) {
-			Social.ReportProgress ("ACHIEVEMENT_SCORE_600_ID", 100, (bool success) => {});
+			Social.ReportProgress (GPGSIds.achievement_get_a_score_of_600, 100, (bool success) => {});
 		} if (score >= 700) {
-			Social.ReportProgress ("ACHIEVEMENT_SCORE_700_ID", 100, (bool success) => {});
+			Social.ReportProgress (GPGSIds.achievement_get_a_score_of_700, 100, (bool success) => {});
 		} if (score >= 800) {
-			Social.ReportProgress ("ACHIEVEMENT_SCORE_800_ID", 100, (bool success) => {});
+			Social.ReportProgress (GPGSIds.achievement_get_a_score_of_800, 100, (bool success) => {});
 		} if (score >= 900) {
-			Social.ReportProgress ("ACHIEVEMENT_SCORE_900_ID", 100, (bool success) => {});
+			Social.ReportProgress (GPGSIds.achievement_get_a_score_of_900, 100, (bool success) => {});
 		} if (score >= 1000) {
-			Social.ReportProgress ("ACHIEVEMENT_SCORE_1000_ID", 100, (bool success) => {});
+			Social.ReportProgress (GPGSIds.achievement_get_a_score_of_1000, 100, (bool success) => {});
 		} if (score >= 2000) {
-			Social.ReportProgress ("ACHIEVEMENT_SCORE_2000_ID", 100, (bool success) => {});
+			Social.ReportProgress (GPGSIds.achievement_get_a_score_of_2000, 100, (bool success) => {});
 		} if (score >= 3000) {
-			Social.ReportProgress ("ACHIEVEMENT_SCORE_3000_ID", 100, (bool success) => {});
+			Social.ReportProgress (GPGSIds.achievement_get_a_score_of_3000, 100, (bool success) => {});
 		}
 	}
 
